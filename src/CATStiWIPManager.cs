@@ -1,0 +1,24 @@
+using CATStiCreateWIP;
+using System.Windows.Forms;
+using SmarTeam.Std.Interop.SmarTeam.SmApplic;
+using CATStiCreateWIP.m.csproj;
+namespace CATStiCreateWIP
+{
+    class CATStiWIPManager
+    {
+        internal void LaunchWIPPanel(object iSession, object iSmObject, int iFlagInsertOperation, string iWIPName, string[] iWIPKeys, int[] iOpenModes, int iCount)
+        {
+            CATStiWIPPanel aWIPPanel;
+            aWIPPanel = new CATStiWIPPanel((object)iSession, (object)iSmObject, iFlagInsertOperation, (string)iWIPName, (string[])iWIPKeys, (int[])iOpenModes, (int)iCount);
+            aWIPPanel.ShowDialog();
+            
+        }
+        internal void LaunchWIPPanel(object iSession, object iSmObject, int iFlagInsertOperation)
+        {
+            CATStiWIPPanel aWIPPanel;
+
+            aWIPPanel = new CATStiWIPPanel((object)iSession, (object)iSmObject, iFlagInsertOperation);
+            aWIPPanel.ShowDialog();
+        }
+    }
+}
