@@ -333,7 +333,7 @@ namespace CATStiCreateWIP.m.csproj
                 InitializeComponent();
                 
                 //for NLS related changes 
-                CATStiWIPServices.ApplyNLSCaptionsToControls((System.Windows.Forms.Control)this, _SmSession, 0);
+                CATStiWIPServices.ApplyNLSCaptionsToControls(this, _SmSession, 0);
                 
                 RePositionAllControls();
                 AnchorAllContorls();
