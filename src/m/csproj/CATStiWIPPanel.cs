@@ -301,18 +301,19 @@ namespace CATStiCreateWIP.m.csproj
             Cancel_button.Enabled = iEnable;
         }
 
+        /// <summary>
+        /// Widens the grown control by the offset, as the find dialog does, and the form until the
+        /// control and the row of buttons fit; the buttons anchored to the right follow the form.
+        /// </summary>
         internal void ResizeAllControls(Control iCntrl, int iResizeOffset)
         {
             if (null != iCntrl && iResizeOffset > 0)
             {
-                if (iCntrl is Button)
-                    iCntrl.Width = iCntrl.Width + iResizeOffset;
-
+                iCntrl.Width = iCntrl.Width + iResizeOffset;
                 int checkWidth = 8 + FindSetMode_button.Width + 24 + OK_button.Width + 8 + Cancel_button.Width + 8;
+                checkWidth = Math.Max(checkWidth, iCntrl.Right + 8);
                 if (this.ClientSize.Width < checkWidth)
                     this.ClientSize = new Size(checkWidth, this.ClientSize.Height);
-                Cancel_button.Left = this.ClientSize.Width - 8 - Cancel_button.Width;
-                OK_button.Left = Cancel_button.Left - 8 - OK_button.Width;
             }
         }
 
