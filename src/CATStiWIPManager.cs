@@ -11,7 +11,7 @@ namespace CATStiCreateWIP
             CATStiWIPPanel aWIPPanel;
             aWIPPanel = new CATStiWIPPanel((object)iSession, (object)iSmObject, iFlagInsertOperation, (string)iWIPName, (string[])iWIPKeys, (int[])iOpenModes, (int)iCount);
             aWIPPanel.ShowDialog();
-            
+            aWIPPanel.Dispose();
         }
         internal void LaunchWIPPanel(object iSession, object iSmObject, int iFlagInsertOperation)
         {
@@ -19,6 +19,7 @@ namespace CATStiCreateWIP
 
             aWIPPanel = new CATStiWIPPanel((object)iSession, (object)iSmObject, iFlagInsertOperation);
             aWIPPanel.ShowDialog();
+            aWIPPanel.Dispose();
         }
     }
 }

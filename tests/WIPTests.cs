@@ -35,6 +35,8 @@ namespace CATStiCreateWIP.Tests
             Assert.Equal(new[] { 1, 1, 1 }, wip.OpenModes.Take(3));
             Assert.Equal(new[] { 0, 0, 1 }, wip.IsCFO.Take(3));
             Assert.Equal(new[] { 0, 0, 0 }, wip.IsAlreadyInWIP.Take(3));
+            // A node keeps the open mode that it is created with.
+            Assert.Equal(2, new CATStiWIPNode(null, null, null, null, "Frame", "frame.asm", "asm", 0, 2).NodeInfo_Prop.OpenMode);
         }
 
         [Fact]
@@ -43,6 +45,8 @@ namespace CATStiCreateWIP.Tests
             using (Scene scene = new Scene())
             {
                 Assert.Equal("Wheel - New", new CATStiWIPInterop().GetDisplayName(scene.Session, scene.Object(101, 3)));
+                string preferred = "", separator = "";
+                Assert.Equal("Frame - ", CATStiWIPServices.GetDisplayName(scene.Session, scene.Object(101, 2), "CN_TITLE,CN_ENVIRONMENT", ref preferred, ref separator));
             }
         }
 
@@ -96,8 +100,8 @@ namespace CATStiCreateWIP.Tests
             using (Scene scene = new Scene())
             {
                 string preferred = "", separator = "";
-                Assert.Equal("SPEC-001 Bike specification ", CATStiWIPServices.GetDisplayName(scene.Session, scene.Object(201, 1), "", ref preferred, ref separator));
-                Assert.Equal("DOC_NUMBER,DOC_TITLE,", preferred);
+                Assert.Equal("SPEC-001 Bike specification", CATStiWIPServices.GetDisplayName(scene.Session, scene.Object(201, 1), "", ref preferred, ref separator));
+                Assert.Equal("DOC_NUMBER,DOC_TITLE", preferred);
                 Assert.Equal(" ", separator);
             }
         }

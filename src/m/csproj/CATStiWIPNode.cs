@@ -34,6 +34,7 @@ namespace CATStiCreateWIP.m.csproj
             _NodeInfo.ParentSmObject = iParentSmObject;
             _NodeInfo.TreeViewNode = iTreeViewNode;
             _NodeInfo.FileType = iFileType;
+            _NodeInfo.OpenMode = (int)iOpenMode;
 
 
             String iWIPKey = "";

@@ -75,8 +75,8 @@ namespace CATStiCreateWIP.m.csproj
         }
 
         /// <summary>
-        /// Joins the names of the class's default display attributes, each followed by a comma, so
-        /// attributes A and B give "A,B,". The result is empty when the session is null, the id is
+        /// Joins the names of the class's default display attributes with commas, so attributes A
+        /// and B give "A,B". The result is empty when the session is null, the id is
         /// not positive, or any lookup returns null.
         /// </summary>
         private static void GetSTDisplayAttributes(ISmSession iSmSession, short iSuperClassId, ref string oDisplayAttributes)
@@ -97,7 +97,7 @@ namespace CATStiCreateWIP.m.csproj
                             ISmClassAttribute atr = atrs.ItemByIndex(i);
                             if (atr != null)
                             {
-                                oDisplayAttributes += atr.Name + ",";
+                                oDisplayAttributes += (oDisplayAttributes.Length > 0 ? "," : "") + atr.Name;
                             }
                         }
                     }
@@ -135,9 +135,9 @@ namespace CATStiCreateWIP.m.csproj
                 switch (iAttrType)
                 {
                     case ReferenceAttributeType:
-                        // Only a positive id leads to a lookup; otherwise the raw string read
-                        // above is returned.
-                        int iObjectId = Convert.ToInt32(value);
+                        // Only a positive id leads to a lookup; otherwise, as for an empty value,
+                        // the raw string read above is returned.
+                        int iObjectId = String.IsNullOrEmpty(value) ? 0 : Convert.ToInt32(value);
                         if (iObjectId > 0)
                         {
                             int iReferencedClassId = iSmClassAttr.ReferencedClassId;
