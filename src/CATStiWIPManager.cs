@@ -9,7 +9,7 @@ namespace CATStiCreateWIP
         internal void LaunchWIPPanel(object iSession, object iSmObject, int iFlagInsertOperation, string iWIPName, string[] iWIPKeys, int[] iOpenModes, int iCount)
         {
             CATStiWIPPanel aWIPPanel;
-            aWIPPanel = new CATStiWIPPanel((object)iSession, (object)iSmObject, iFlagInsertOperation, (string)iWIPName, (string[])iWIPKeys, (int[])iOpenModes, (int)iCount);
+            aWIPPanel = new CATStiWIPPanel(iSession, iSmObject, iFlagInsertOperation, iWIPName, iWIPKeys, iOpenModes, iCount);
             aWIPPanel.ShowDialog();
             aWIPPanel.Dispose();
         }
@@ -17,7 +17,7 @@ namespace CATStiCreateWIP
         {
             CATStiWIPPanel aWIPPanel;
 
-            aWIPPanel = new CATStiWIPPanel((object)iSession, (object)iSmObject, iFlagInsertOperation);
+            aWIPPanel = new CATStiWIPPanel(iSession, iSmObject, iFlagInsertOperation);
             aWIPPanel.ShowDialog();
             aWIPPanel.Dispose();
         }

@@ -587,8 +587,8 @@ namespace CATStiCreateWIP.m.csproj
             SortedList listItemsSorted = new SortedList();
             for(int i = 0; i < _ListOfNodesFound.Count; i++)
             {
-                listItemsSorted.Add((string)OccurrencesFound_listBox.Items[i],
-                    (System.Windows.Forms.TreeNode)_ListOfNodesFound[i]);
+                listItemsSorted.Add(OccurrencesFound_listBox.Items[i],
+                    _ListOfNodesFound[i]);
             }
             OccurrencesFound_listBox.Items.Clear();
             _ListOfNodesFound.Clear();
@@ -597,16 +597,16 @@ namespace CATStiCreateWIP.m.csproj
             {
                 for(int d = 0; d < listItemsSorted.Count; d++)
                 {
-                    OccurrencesFound_listBox.Items.Add((string)listItemsSorted.GetKey(d));
-                    _ListOfNodesFound.Add((System.Windows.Forms.TreeNode)listItemsSorted.GetByIndex(d));
+                    OccurrencesFound_listBox.Items.Add(listItemsSorted.GetKey(d));
+                    _ListOfNodesFound.Add(listItemsSorted.GetByIndex(d));
                 }
             }
             else
             {
                 for(int desc = listItemsSorted.Count - 1 ; desc >= 0; desc--)
                 {                    
-                    OccurrencesFound_listBox.Items.Add((string)listItemsSorted.GetKey(desc));
-                    _ListOfNodesFound.Add((System.Windows.Forms.TreeNode)listItemsSorted.GetByIndex(desc));
+                    OccurrencesFound_listBox.Items.Add(listItemsSorted.GetKey(desc));
+                    _ListOfNodesFound.Add(listItemsSorted.GetByIndex(desc));
                 }
             }
         }
@@ -700,7 +700,7 @@ namespace CATStiCreateWIP.m.csproj
 
         private void SetOpenModes(int iOpenMode)
         {
-            ArrayList parentNotSetted = (ArrayList)CheckParentOpenModes();
+            ArrayList parentNotSetted = CheckParentOpenModes();
             if(parentNotSetted.Count > 0)
             {
                 if(parentNotSetted.Count == OccurrencesFound_listBox.SelectedItems.Count)

@@ -25,7 +25,7 @@ namespace CATStiCreateWIP.m.csproj
                 // Authorize access to this SmarTeam object. 
                  lSmApplication.Engine.AuthorizeAccess("<SMARTEAM_ACCESS_KEY>");
                  SmarTeam.Std.Interop.SmarTeam.SmApplic.ISmSession lSmSession = lSmApplication.Engine.FindSession(iSmSessionName);
-                 SmarTeam.Std.Interop.SmarTeam.SmApplic.ISmObjectStore lObjStore = lSmSession.ObjectStore as SmarTeam.Std.Interop.SmarTeam.SmApplic.ISmObjectStore;
+                 SmarTeam.Std.Interop.SmarTeam.SmApplic.ISmObjectStore lObjStore = lSmSession.ObjectStore;
                  SmarTeam.Std.Interop.SmarTeam.SmApplic.ISmObject lSmObject = lObjStore.RetrieveObject((Int16)iClassId, (Int32)iObjectId);
                  CATStiWIPManager  lCATStiWIPManager = new CATStiWIPManager();
                  lCATStiWIPManager.LaunchWIPPanel( lSmSession, lSmObject, 1,
