@@ -92,9 +92,7 @@ namespace CATStiCreateWIP.m.csproj
             }
             // Display the default message. 
             // Message degree ISM_MESSAGE_DEGREE_ERROR (1) loge file then open message box.
-            int til_ismdegree = (int)ISM_MESSAGE_DEGREE.ISM_MESSAGE_DEGREE_ERROR;
-            int ret = (int)aGuiServices.GUIStore.DisplayMessage(aLoadView, iMsgCode, til_ismdegree, 0, aViewMenuButtons, aMsgParams);
-            return ret;
+            return (int)aGuiServices.GUIStore.DisplayMessage(aLoadView, iMsgCode, (int)ISM_MESSAGE_DEGREE.ISM_MESSAGE_DEGREE_ERROR, 0, aViewMenuButtons, aMsgParams);
         }
         #endregion
     }

@@ -56,16 +56,12 @@ namespace CATStiCreateWIP.m.csproj
 
         public String GetDisplayName(Object iSession, Object iSmObject)
         {
-            String lDisplayName = "";
-            String lLastAddedNode = " ";
+            String lDisplayAttributes = "";
+            String lDisplaySeparator = " ";
 
-            String iRetourCR = CATStiWIPServices.GetDisplayName((SmarTeam.Std.Interop.SmarTeam.SmApplic.ISmSession)iSession, (SmarTeam.Std.Interop.SmarTeam.SmApplic.ISmObject)iSmObject,
+            return CATStiWIPServices.GetDisplayName((SmarTeam.Std.Interop.SmarTeam.SmApplic.ISmSession)iSession, (SmarTeam.Std.Interop.SmarTeam.SmApplic.ISmObject)iSmObject,
                                               "",
-                                              ref lDisplayName, ref lLastAddedNode);
-
-
-
-         return iRetourCR;   
+                                              ref lDisplayAttributes, ref lDisplaySeparator);
 
 
         }
