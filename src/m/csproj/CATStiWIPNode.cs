@@ -37,25 +37,25 @@ namespace CATStiCreateWIP.m.csproj
             _NodeInfo.OpenMode = (int)iOpenMode;
 
 
-            String iWIPKey = "";
-            String iObjectId = "";
-            String iParentKey = "";
+            String lWIPKey = "";
+            String lObjectId = "";
+            String lParentKey = "";
             String lDisplayNameForFind = iDisplayName;
 
-            if (iSmObject != null) iObjectId = iSmObject.ObjectId.ToString();
+            if (iSmObject != null) lObjectId = iSmObject.ObjectId.ToString();
 
             _NodeInfo.ParentWIPNode = iParentWIPNode; // to locate node quickly
 
             if (iParentWIPNode != null)
             {
-                iParentKey = iParentWIPNode._NodeInfo.WIPKey + "_";
+                lParentKey = iParentWIPNode._NodeInfo.WIPKey + "_";
                 lDisplayNameForFind = lDisplayNameForFind + "/" + iParentWIPNode._NodeInfo.DisplayNameForFind; // to locate node quickly
             }
 
 
-            iWIPKey = iParentKey + iObjectId;
+            lWIPKey = lParentKey + lObjectId;
 
-            _NodeInfo.WIPKey = iWIPKey;
+            _NodeInfo.WIPKey = lWIPKey;
             _NodeInfo.DisplayName = iDisplayName;
             _NodeInfo.FileShortName = iFileShortName;
             _NodeInfo.DisplayNameForFind = lDisplayNameForFind;

@@ -86,10 +86,10 @@ namespace CATStiCreateWIP.m.csproj
             ISmMetaInfo smMetaInfo = iSmSession.MetaInfo;
             if (smMetaInfo != null)
             {
-                ISmClass sfClass = smMetaInfo.get_SmClass(iSuperClassId);
-                if (sfClass != null)
+                ISmClass smClass = smMetaInfo.get_SmClass(iSuperClassId);
+                if (smClass != null)
                 {
-                    ISmClassAttributes atrs = sfClass.DefaultDisplayAttributes;
+                    ISmClassAttributes atrs = smClass.DefaultDisplayAttributes;
                     if (atrs != null)
                     {
                         for (int i = 0; i < atrs.Count; i++)
@@ -204,14 +204,14 @@ namespace CATStiCreateWIP.m.csproj
             string displayName = "";
             string displayAttributes = "";
             // An argument that is not an ISmObject throws InvalidCastException here.
-            ISmObject iSmObjectClone = (ISmObject)iSmObject;
+            ISmObject smObject = (ISmObject)iSmObject;
 
-            if (iSmObjectClone == null) return displayName;
+            if (smObject == null) return displayName;
 
             if (ioStrDisplayAttributes == null || ioStrDisplayAttributes.Length <= 0)
             {
                 ISmMetaInfo iSmMetaInfo = iSmSession.MetaInfo;
-                ISmClass iSmClass = iSmMetaInfo.get_SmClass(iSmObjectClone.ClassId);
+                ISmClass iSmClass = iSmMetaInfo.get_SmClass(smObject.ClassId);
                 short iSuperClassId = iSmClass.SuperClassId;
                 // The keys end with the superclass id, so superclass 5 reads "VIEW_ATTRIB-5" and
                 // "ATTRIB_SEPERATOR-5" under the tree preference section.
@@ -284,7 +284,7 @@ namespace CATStiCreateWIP.m.csproj
 
                 // Requests only the listed attributes on a clone and retrieves them, so
                 // GetAttributeValue reads every value from this one object.
-                ISmObject objWithData = ((ISmObject)iSmObject).Clone();
+                ISmObject objWithData = smObject.Clone();
                 objWithData.AddAttributes(displayAttributes);
                 objWithData.RetrieveAttributes();
 
