@@ -570,8 +570,8 @@ namespace CATStiCreateWIP.m.csproj
             {
                 for(int i = 0 ; i < OccurrencesFound_listBox.SelectedItems.Count; i++)
                 {
-                    Object selectedIndex =  OccurrencesFound_listBox.SelectedItems[i];
-                    selectionPosition = OccurrencesFound_listBox.Items.IndexOf(selectedIndex);
+                    Object selectedItem =  OccurrencesFound_listBox.SelectedItems[i];
+                    selectionPosition = OccurrencesFound_listBox.Items.IndexOf(selectedItem);
                     System.Windows.Forms.TreeNode selectedNode = (System.Windows.Forms.TreeNode)
                                                                 _ListOfNodesFound[selectionPosition];
                     selectedNodes.Add(selectedNode);
@@ -673,8 +673,8 @@ namespace CATStiCreateWIP.m.csproj
             {
                 for(int i = 0 ; i <OccurrencesFound_listBox.SelectedItems.Count ; i ++)
                 {
-                    Object selectedIndex =  OccurrencesFound_listBox.SelectedItems[i];
-                    int selectionPosition = OccurrencesFound_listBox.Items.IndexOf(selectedIndex);
+                    Object selectedItem =  OccurrencesFound_listBox.SelectedItems[i];
+                    int selectionPosition = OccurrencesFound_listBox.Items.IndexOf(selectedItem);
                     System.Windows.Forms.TreeNode selectedNode = (System.Windows.Forms.TreeNode)
                         _ListOfNodesFound[selectionPosition];
                     CATStiWIPNode curObjNode = (CATStiWIPNode)_ObjWIPPanel.AllNodesHashTable[selectedNode];
@@ -700,25 +700,25 @@ namespace CATStiCreateWIP.m.csproj
 
         private void SetOpenModes(int iOpenMode)
         {
-            ArrayList parentNotSetted = CheckParentOpenModes();
-            if(parentNotSetted.Count > 0)
+            ArrayList nodesWithParentModeSet = CheckParentOpenModes();
+            if(nodesWithParentModeSet.Count > 0)
             {
-                if(parentNotSetted.Count == OccurrencesFound_listBox.SelectedItems.Count)
+                if(nodesWithParentModeSet.Count == OccurrencesFound_listBox.SelectedItems.Count)
                 {
                     CATStiSTNLSService.ShowSmErrorMessage(_SmSession, 0, 2, 7916, "");//0=>msg;2=>error;7916=>id  
                     return;
                 }
-                else if(parentNotSetted.Count < OccurrencesFound_listBox.SelectedItems.Count)
+                else if(nodesWithParentModeSet.Count < OccurrencesFound_listBox.SelectedItems.Count)
                 {
-                    string changedNodesString = "";
-                    for(int k = 0; k < parentNotSetted.Count; k++)
+                    string nodesWithParentModeSetString = "";
+                    for(int k = 0; k < nodesWithParentModeSet.Count; k++)
                     {
-                        if(parentNotSetted.Count - 1 > k)
-                            changedNodesString = changedNodesString + ((System.Windows.Forms.TreeNode)parentNotSetted[k]).Text + " ; ";
+                        if(nodesWithParentModeSet.Count - 1 > k)
+                            nodesWithParentModeSetString = nodesWithParentModeSetString + ((System.Windows.Forms.TreeNode)nodesWithParentModeSet[k]).Text + " ; ";
                         else
-                            changedNodesString = changedNodesString + ((System.Windows.Forms.TreeNode)parentNotSetted[k]).Text ;
+                            nodesWithParentModeSetString = nodesWithParentModeSetString + ((System.Windows.Forms.TreeNode)nodesWithParentModeSet[k]).Text ;
                     }
-                    int selectionBoxID  = CATStiSTNLSService.ShowSmErrorMessage(_SmSession, 1, 1, 7917, changedNodesString);
+                    int selectionBoxID  = CATStiSTNLSService.ShowSmErrorMessage(_SmSession, 1, 1, 7917, nodesWithParentModeSetString);
                     if(selectionBoxID  == 5) //selectionBoxID  => 4:yes;5:no
                         return;
                 }
@@ -728,8 +728,8 @@ namespace CATStiCreateWIP.m.csproj
                 if(OccurrencesFound_listBox.SelectedItems.Count <= 0)
                     return ;
             }
-            ArrayList nodesAlreadySetted = new ArrayList();
-            string alreadySettedNodesString = "";
+            ArrayList coDocumentNodes = new ArrayList();
+            string coDocumentNodesString = "";
             if(_ObjWIPPanel.FlagInsertOperation == 1)
             {
                 string obsoleteNodesNames = "";
@@ -738,13 +738,13 @@ namespace CATStiCreateWIP.m.csproj
                 ArrayList latestRevNodeSettedList = new ArrayList();
                 for(int i = 0 ; i < OccurrencesFound_listBox.SelectedItems.Count ; i ++)
                 {
-                    Object selectedIndex =  OccurrencesFound_listBox.SelectedItems[i];
-                    int selectionPosition = OccurrencesFound_listBox.Items.IndexOf(selectedIndex);
+                    Object selectedItem =  OccurrencesFound_listBox.SelectedItems[i];
+                    int selectionPosition = OccurrencesFound_listBox.Items.IndexOf(selectedItem);
                     System.Windows.Forms.TreeNode selectedNode = (System.Windows.Forms.TreeNode)
                         _ListOfNodesFound[selectionPosition];
                     if (selectedNode.Parent == null)    //Root has no parent, hence dont check its latest state
                         continue;
-                    if(!parentNotSetted.Contains(selectedNode))
+                    if(!nodesWithParentModeSet.Contains(selectedNode))
                     {
                         CATStiWIPNode curObjNode = (CATStiWIPNode)_ObjWIPPanel.AllNodesHashTable[selectedNode];
                         ISmObject curSmObject = (ISmObject)curObjNode.NodeInfo_Prop.SmObject;
@@ -755,12 +755,12 @@ namespace CATStiCreateWIP.m.csproj
                         if(iOpenMode == 1 && !CATStiWIPServices.CheckStateOfLatestRev(_SmSession, curSmObject,
                             ref errorShowChgsLastState))
                         {
-                            nodesAlreadySetted.Add(selectedNode);
+                            coDocumentNodes.Add(selectedNode);
                             if(!latestRevNodeSettedList.Contains(curObjId))
                             {
                                 string curObjDisplayName = curObjNode.NodeInfo_Prop.DisplayName;
                                 curObjDisplayName = curObjDisplayName + " ; ";
-                                alreadySettedNodesString = alreadySettedNodesString + curObjDisplayName;
+                                coDocumentNodesString = coDocumentNodesString + curObjDisplayName;
                                 latestRevNodeSettedList.Add(curObjId);
                             }
                         }
@@ -795,27 +795,27 @@ namespace CATStiCreateWIP.m.csproj
             }
 
             bool flagApplyChanges = true;
-            if(nodesAlreadySetted.Count > 0 && _ObjWIPPanel.FlagInsertOperation == 1)
+            if(coDocumentNodes.Count > 0 && _ObjWIPPanel.FlagInsertOperation == 1)
             {
                 flagApplyChanges = false;
                 if(_ObjWIPPanel.IsWIPAllowedOnCODocuments)
                 {
-                    int selectionResult = CATStiSTNLSService.ShowSmErrorMessage(_SmSession,1,1, 7928, alreadySettedNodesString);
+                    int selectionResult = CATStiSTNLSService.ShowSmErrorMessage(_SmSession,1,1, 7928, coDocumentNodesString);
                     if(selectionResult == 4) //4=>Yes, 5=>No
                         flagApplyChanges = true;
                 }
                 else
-                    CATStiSTNLSService.ShowSmErrorMessage(_SmSession, 2, 2, 7925, alreadySettedNodesString);
+                    CATStiSTNLSService.ShowSmErrorMessage(_SmSession, 2, 2, 7925, coDocumentNodesString);
             }
             for(int k = 0 ; k < OccurrencesFound_listBox.SelectedItems.Count ; k ++)
             {
-                Object selectedIndex =  OccurrencesFound_listBox.SelectedItems[k];
-                int selectionPosition = OccurrencesFound_listBox.Items.IndexOf(selectedIndex);
+                Object selectedItem =  OccurrencesFound_listBox.SelectedItems[k];
+                int selectionPosition = OccurrencesFound_listBox.Items.IndexOf(selectedItem);
                 System.Windows.Forms.TreeNode selectedNode = (System.Windows.Forms.TreeNode)
                     _ListOfNodesFound[selectionPosition];
-                if(!parentNotSetted.Contains(selectedNode))
+                if(!nodesWithParentModeSet.Contains(selectedNode))
                 {
-                    if(!(!flagApplyChanges && nodesAlreadySetted.Contains(selectedNode)))
+                    if(!(!flagApplyChanges && coDocumentNodes.Contains(selectedNode)))
                     {
                         CATStiWIPNode nodeAtListBox = (CATStiWIPNode)_ObjWIPPanel.AllNodesHashTable[selectedNode];
                         if(nodeAtListBox.NodeInfo_Prop.IsAlreadyInWIP != 1)
