@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using System.Runtime.InteropServices;
 using System.Drawing;
 using SmarTeam.Std.Interop.SmarTeam.SmApplic;
+using SmarTeam.Std.Interop.SmarTeam.SmGUISrv;
 
 namespace CATStiCreateWIP.m.csproj
 {
@@ -719,7 +720,7 @@ namespace CATStiCreateWIP.m.csproj
                             nodesWithParentModeSetString = nodesWithParentModeSetString + ((System.Windows.Forms.TreeNode)nodesWithParentModeSet[k]).Text ;
                     }
                     int selectionBoxID  = CATStiSTNLSService.ShowSmErrorMessage(_SmSession, 1, 1, 7917, nodesWithParentModeSetString);
-                    if(selectionBoxID  == 5) //selectionBoxID  => 4:yes;5:no
+                    if(selectionBoxID  == (int)SMGUI_ACTION_BUTTON.SMGUI_ACTION_NO)
                         return;
                 }
             }
@@ -752,7 +753,7 @@ namespace CATStiCreateWIP.m.csproj
                         string errorShowChgsLastState = "";
 
                         //Latest revision of release state nodes dialog related work
-                        if(iOpenMode == 1 && !CATStiWIPServices.CheckStateOfLatestRev(_SmSession, curSmObject,
+                        if(iOpenMode == (int)_Open_Mode.DesignRepresentation && !CATStiWIPServices.CheckStateOfLatestRev(_SmSession, curSmObject,
                             ref errorShowChgsLastState))
                         {
                             coDocumentNodes.Add(selectedNode);
@@ -789,7 +790,7 @@ namespace CATStiCreateWIP.m.csproj
                 if(areObsoleteNodes)
                 {
                     int selectionResult = CATStiSTNLSService.ShowSmErrorMessage(_SmSession,1, 1, 7922, obsoleteNodesNames);
-                    if(selectionResult == 5) //4=>Yes, 5=>No
+                    if(selectionResult == (int)SMGUI_ACTION_BUTTON.SMGUI_ACTION_NO)
                         return;
                 }
             }
@@ -801,7 +802,7 @@ namespace CATStiCreateWIP.m.csproj
                 if(_ObjWIPPanel.IsWIPAllowedOnCODocuments)
                 {
                     int selectionResult = CATStiSTNLSService.ShowSmErrorMessage(_SmSession,1,1, 7928, coDocumentNodesString);
-                    if(selectionResult == 4) //4=>Yes, 5=>No
+                    if(selectionResult == (int)SMGUI_ACTION_BUTTON.SMGUI_ACTION_YES)
                         flagApplyChanges = true;
                 }
                 else
